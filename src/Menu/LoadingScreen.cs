@@ -50,5 +50,13 @@ namespace Menu
 
             Destroy(gameObject);
         }
+
+        private void OnDestroy()
+        {
+            // The scene events are static, so a removed loading screen must not answer the next
+            // game's loads.
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+            SceneManager.sceneUnloaded -= OnSceneUnloaded;
+        }
     }
 }

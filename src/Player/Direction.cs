@@ -1,7 +1,5 @@
-using Cinemachine;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using CameraManager = Systems.CameraManager;
 
 namespace Player {
 /// <summary>

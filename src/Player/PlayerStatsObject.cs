@@ -20,4 +20,13 @@ namespace Player
         public string name;
         public float value;
     }
+
+    [Serializable]
+    public class StatsChangeItem
+    {
+        public string statName;
+        public string buttonText;
+        public float minValue;
+        public float maxValue;
+    }
 }
