@@ -269,8 +269,6 @@ namespace UnityEngine
 
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
-        public string tag => gameObject.tag;
-
         public bool CompareTag(string value) => gameObject.CompareTag(value);
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -278,9 +276,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component

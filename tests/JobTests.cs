@@ -117,6 +117,8 @@ namespace Tests
         {
             Run("click Play", "load GameOver", "press q", "wait 1");
             Assert.Equal("MainMenu", Scenes[0]);
+            Run("click Play", "wait 1");
+            Assert.Equal(new[] { "PlayerUI", "Level", "DontDestroyOnLoad" }, Scenes);
         }
 
         [Fact]
@@ -179,7 +181,7 @@ namespace Tests
             var shown = (labels[0].StartsWith("Decrease") ? -1 : 1) * float.Parse(labels[0].Split(' ')[^2]);
             Run("click " + labels[0]);
             Assert.InRange(Host.Stats.stats.Sum(s => s.value) - before - shown, -0.005f, 0.005f);
-            Assert.Empty(Host.Active<Button>());
+            Assert.Equal(0, ((GameObject) Field(PlayerLevelUpUI.Instance, "buttonContainer")).transform.childCount);
             Assert.Equal(1, Time.timeScale);
             Run("press space");
             Assert.True(played.Count > swings);
