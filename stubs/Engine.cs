@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static readonly List<(string name, LoadSceneMode mode)> pending = new();
         internal static readonly List<GameObject> destroyQueue = new();
         internal static readonly List<Coroutine> coroutines = new();
-        internal static Scene dontDestroyOnLoad = new() { name = "DontDestroyOnLoad", isLoaded = true };
+        internal static readonly Scene dontDestroyOnLoad = new() { name = "DontDestroyOnLoad", isLoaded = true };
         internal static Scene active;
         internal static Scene building;
         private static readonly FrameContext Context = new();
@@ -49,7 +49,7 @@ namespace UnityEngine
             Keyboard.Reset();
             SceneManager.Reset();
             Application.Reset();
-            dontDestroyOnLoad = new Scene { name = "DontDestroyOnLoad", isLoaded = true };
+            dontDestroyOnLoad.roots.Clear();
             active = null;
             Time.time = 0;
             Time.timeScale = 1;
