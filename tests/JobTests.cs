@@ -203,6 +203,12 @@ namespace Tests
             var axe = Player.GetComponent<Axe>();
             Assert.NotNull(axe.itemHolder);
             Assert.DoesNotContain(Host.Active<GroundItem>(), g => g.itemDetails.name == "Axe");
+
+            var exp = Host.Active<GroundItem>().First(g => g.itemDetails.name == "Exp");
+            exp.itemDetails.maxDropCount = 2;
+            var drops = Enumerable.Range(0, 8).Select(_ => Object.Instantiate(exp.gameObject).GetComponent<GroundItem>()).ToList();
+            Run("wait 1");
+            Assert.Equal(new[] { 1, 2 }, drops.Select(d => d.dropCount).Distinct().Order());
         }
 
         [Fact]
@@ -215,7 +221,8 @@ namespace Tests
             Assert.True(slash.activeSelf);
             Assert.Equal(80, enemy.GetComponent<Health>().currentHealth);
             Assert.True(enemy.GetComponent<Rigidbody2D>().velocity.y < 0);
-            Run("wait 20");
+            // A second swing while the slash plays does not restart it.
+            Run("wait 9", "press space", "wait 6");
             Assert.False(slash.activeSelf);
         }
 
@@ -231,6 +238,8 @@ namespace Tests
             Assert.Equal(new[] { "Leaf(Clone)", "Random(Clone)", "Wood(Clone)" },
                          tree.transform.Cast<Transform>().Select(t => t.name));
             Assert.Equal(100 - 20 - 1, enemy.GetComponent<Health>().currentHealth);
+            Run("wait 9", "press space", "wait 6");
+            Assert.False(Player.GetChildByName("SlashAnchor").transform.GetChild(0).gameObject.activeSelf);
         }
 
         [Fact]

@@ -56,7 +56,7 @@ public class SpawnSkull : MonoBehaviour {
     private void CheckForNulls() {
         _nextNullCheck = Time.time + nullCheckDelay;
 
-        for (var i = 0; i < _items.Count; i++) {
+        for (var i = _items.Count - 1; i >= 0; i--) {
             if (_items[i] == null) {
                 _items.RemoveAt(i);
             }

@@ -15,9 +15,9 @@ namespace Inventory
             _collider = GetComponent<CircleCollider2D>();
             _collider.isTrigger = true;
             spriteRenderer.sprite = itemDetails.sprite;
-            // The int Random.Range excludes maxDropCount, so with min 1 and max 2 the result is
-            // always 1; equal bounds return min.
-            dropCount = Random.Range(itemDetails.minDropCount, itemDetails.maxDropCount);
+            // The int Random.Range excludes its upper bound, so one is added to include
+            // maxDropCount.
+            dropCount = Random.Range(itemDetails.minDropCount, itemDetails.maxDropCount + 1);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Items
                 var ball = Instantiate(prefab, gameObject.transform.position, Quaternion.identity);
                 var playerMovement = player.GetComponent<PlayerMovement>();
                 var angle = Rotate(playerMovement.GetVectorFromLookingDirection(),
-                    -Mathf.Floor((float) projectileCount / 2) * 120 / projectileCount + i * (120 / projectileCount));
+                    -Mathf.Floor((float) projectileCount / 2) * 120 / projectileCount + i * (120f / projectileCount));
                 ball.GetComponent<Rigidbody2D>().AddForce(angle * force, ForceMode2D.Impulse);
                 var projectile = ball.GetComponent<Projectile>();
                 projectile.player = player;

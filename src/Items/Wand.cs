@@ -46,7 +46,7 @@ namespace Items
                 // also lowers the force. Facing down gives zero, so those axes get no directional
                 // impulse.
                 var angle = Rotate((Vector2.up + playerMovement.GetVectorFromLookingDirection()) / 2,
-                    -Mathf.Floor((float) projectileCount / 2) * 30 / projectileCount + i * (30 / projectileCount));
+                    -Mathf.Floor((float) projectileCount / 2) * 30 / projectileCount + i * (30f / projectileCount));
                 ball.GetComponent<Rigidbody2D>().AddForce(angle * (force * speedBoost * Random.Range(1, 1.4f)),
                     ForceMode2D.Impulse);
                 ball.GetComponent<Rigidbody2D>().AddTorque(12);
