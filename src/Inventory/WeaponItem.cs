@@ -71,7 +71,7 @@ public abstract class WeaponItem : AItem {
             return;
         }
 
-        while (IsAnimationNotPlaying(animator)) {
+        while (IsAnimationPlaying(animator)) {
             await Task.Yield();
         }
     }
@@ -141,6 +141,6 @@ public abstract class WeaponItem : AItem {
     /// <summary>
     /// Returns true while the first loop of the current base-layer state is unfinished.
     /// </summary>
-    protected bool IsAnimationNotPlaying(Animator animator) => animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1;
+    protected bool IsAnimationPlaying(Animator animator) => animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1;
 }
 }

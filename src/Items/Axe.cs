@@ -58,7 +58,7 @@ namespace Items
                 });
             // Restarts the slash animation only if it is not already playing, so quick repeat use
             // does not cut it short.
-            if (!IsAnimationNotPlaying(slashAnimator))
+            if (!IsAnimationPlaying(slashAnimator))
             {
                 slashAnimator.Play("SwordSlash");
             }

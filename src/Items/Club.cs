@@ -48,7 +48,7 @@ namespace Items
                     splashSprite.flipY = false;
                     splashSprite.flipX = false;
                 });
-            if (!IsAnimationNotPlaying(slashAnimator))
+            if (!IsAnimationPlaying(slashAnimator))
             {
                 slashAnimator.Play("SwordSlash");
             }
