@@ -10,7 +10,7 @@ public class Returntomenu : MonoBehaviour
     {
         _inputActions = new InputActions();
         // Any key press, not only Escape, loads the main menu.
-        _inputActions.Player.AnyKey.performed += _ => OnEsc();    
+        _inputActions.Player.AnyKey.performed += _ => OnAnyKey();    
     }
 
     private void OnEnable()
@@ -23,7 +23,7 @@ public class Returntomenu : MonoBehaviour
         _inputActions.Player.AnyKey.Disable();
     }
     
-    void OnEsc()
+    void OnAnyKey()
     {
         SceneManager.LoadScene("MainMenu");
     }

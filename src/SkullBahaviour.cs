@@ -41,8 +41,8 @@ public class SkullBahaviour : MonoBehaviour
         var enemy = Instantiate(enemies[Random.Range(0, enemies.Length)]);
         
         // Every enemy prefab must carry an AIDestinationSetter, or this is null.
-        var towerDest = enemy.GetComponent<AIDestinationSetter>();
-        towerDest.target  = _player.transform;
+        var destinationSetter = enemy.GetComponent<AIDestinationSetter>();
+        destinationSetter.target = _player.transform;
         
         Vector3 pos = transform.position;
 

@@ -46,8 +46,8 @@ public class SpawnSkull : MonoBehaviour {
         // bottomRight.y. Z is fixed at 1.
         var randomPos = new Vector3(Random.Range(topLeft.x, bottomRight.x),
                                     Random.Range(bottomRight.y, topLeft.y), 1.0f);
-        var i = Instantiate(skull, randomPos, Quaternion.identity);
-        _items.Add(i);
+        var newSkull = Instantiate(skull, randomPos, Quaternion.identity);
+        _items.Add(newSkull);
 
         // The delay before the next spawn is random between minSpawnTime and maxSpawnTime.
         _timer = Random.Range(minSpawnTime, maxSpawnTime);

@@ -95,16 +95,16 @@ public abstract class WeaponItem : AItem {
                 continue;
             }
 
-            var go = col.GetComponent<Enemy>();
+            var enemy = col.GetComponent<Enemy>();
             var health = col.GetComponent<Health>();
 
-            if (go != null) {
-                go.TakeDamage(dmg, vectorFromLookingDirection * force);
+            if (enemy != null) {
+                enemy.TakeDamage(dmg, vectorFromLookingDirection * force);
             }
 
             // Plain Health targets take damage only when they have no Enemy, because
             // Enemy.TakeDamage already damages its own Health.
-            if (health != null && go == null) {
+            if (health != null && enemy == null) {
                 health.TakeDamage(dmg);
             }
         }

@@ -85,8 +85,8 @@ namespace Items
                     continue;
                 }
 
-                var enemyHealth = hitCollider.GetComponent<Health>();
-                if (enemyHealth == null)
+                var treeHealth = hitCollider.GetComponent<Health>();
+                if (treeHealth == null)
                 {
                     continue;
                 }
@@ -95,7 +95,7 @@ namespace Items
                 Instantiate(LoadPrefabs.Instance.GetParticleByKey("Leaf"), hitCollider.transform);
                 Instantiate(LoadPrefabs.Instance.GetParticleByKey("Random"), hitCollider.transform);
                 Instantiate(LoadPrefabs.Instance.GetParticleByKey("Wood"), hitCollider.transform);
-                enemyHealth.TakeDamage(dmg);
+                treeHealth.TakeDamage(dmg);
             }
         }
     }

@@ -44,9 +44,9 @@ namespace Items
             {
                 var ball = Instantiate(prefab, gameObject.transform.position, Quaternion.identity);
                 var playerMovement = player.GetComponent<PlayerMovement>();
-                var angle = Rotate(playerMovement.GetVectorFromLookingDirection(),
+                var aim = Rotate(playerMovement.GetVectorFromLookingDirection(),
                     -Mathf.Floor((float) projectileCount / 2) * 120 / projectileCount + i * (120f / projectileCount));
-                ball.GetComponent<Rigidbody2D>().AddForce(angle * force, ForceMode2D.Impulse);
+                ball.GetComponent<Rigidbody2D>().AddForce(aim * force, ForceMode2D.Impulse);
                 var projectile = ball.GetComponent<Projectile>();
                 projectile.player = player;
                 projectile.damage = dmg;

@@ -45,9 +45,9 @@ namespace Items
                 // Aim is halfway between up and facing; e.g. facing right gives (0.5, 0.5), which
                 // also lowers the force. Facing down gives zero, so those axes get no directional
                 // impulse.
-                var angle = Rotate((Vector2.up + playerMovement.GetVectorFromLookingDirection()) / 2,
+                var aim = Rotate((Vector2.up + playerMovement.GetVectorFromLookingDirection()) / 2,
                     -Mathf.Floor((float) projectileCount / 2) * 30 / projectileCount + i * (30f / projectileCount));
-                ball.GetComponent<Rigidbody2D>().AddForce(angle * (force * speedBoost * Random.Range(1, 1.4f)),
+                ball.GetComponent<Rigidbody2D>().AddForce(aim * (force * speedBoost * Random.Range(1, 1.4f)),
                     ForceMode2D.Impulse);
                 ball.GetComponent<Rigidbody2D>().AddTorque(12);
                 var projectile = ball.GetComponent<Projectile>();

@@ -51,7 +51,7 @@ namespace Player
             Time.timeScale = 0;
 
             // get random stats
-            var list = new List<StatsChangeItem>();
+            var statsList = new List<StatsChangeItem>();
             // Draws with replacement, so the same stat can be offered more than once; an empty
             // stats list makes the indexing throw.
             for (var i = 0; i < randomStatsToGive; i++)
@@ -59,7 +59,7 @@ namespace Player
                 // The int overload of Random.Range excludes the upper bound, so the index stays
                 // within 0..Count-1.
                 var statIndex = Random.Range(0, stats.Count);
-                list.Add(stats[statIndex]);
+                statsList.Add(stats[statIndex]);
             }
 
             var itemsList = new List<ItemDetails>();
@@ -70,7 +70,7 @@ namespace Player
                 itemsList.Add(dropableItems[itemIndex]);
             }
 
-            foreach (var curStats in list)
+            foreach (var curStats in statsList)
             {
                 var button = Instantiate(buttonPrefab, buttonContainer.transform);
                 // Float Random.Range includes both bounds; a negative roll is shown as a decrease,
