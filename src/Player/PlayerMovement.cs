@@ -54,22 +54,22 @@ namespace Player
             if (_currentMovement.Equals(Vector2.right))
             {
                 // Animator direction codes: 1 down, 2 left, 3 right, 4 up.
-                _animator.SetFloat(MovementDirection, 3f);
+                _animator.SetFloat(MovementDirection, (float) Direction.Right);
                 lookingDirection = Direction.Right;
             }
             else if (_currentMovement.Equals(Vector2.left))
             {
-                _animator.SetFloat(MovementDirection, 2f);
+                _animator.SetFloat(MovementDirection, (float) Direction.Left);
                 lookingDirection = Direction.Left;
             }
             else if (_currentMovement.Equals(Vector2.up))
             {
-                _animator.SetFloat(MovementDirection, 4f);
+                _animator.SetFloat(MovementDirection, (float) Direction.Up);
                 lookingDirection = Direction.Up;
             }
             else if (_currentMovement.Equals(Vector2.down))
             {
-                _animator.SetFloat(MovementDirection, 1f);
+                _animator.SetFloat(MovementDirection, (float) Direction.Down);
                 lookingDirection = Direction.Down;
             }
         }
