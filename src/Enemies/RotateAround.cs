@@ -11,8 +11,7 @@ public class RotateAround : MonoBehaviour {
     private void Update() {
         // Orbits the target at a constant angular speed of speed × 10 degrees per second. The
         // negative sign makes a positive speed turn clockwise about the axis.
-        var pos1 = Quaternion.AngleAxis(Time.time * speed * -10.0f, axis) * offset;
-        transform.position = target.transform.position + pos1;
+        transform.position = target.transform.position + Quaternion.AngleAxis(Time.time * speed * -10.0f, axis) * offset;
     }
 }
 }

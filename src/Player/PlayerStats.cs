@@ -36,8 +36,7 @@ namespace Player
             // Excess XP beyond the threshold is dropped, not carried over.
             xp = 0;
             // XP needed grows quadratically: reaching level 2 sets 400, level 3 sets 900.
-            var curLvlPow = (long)Math.Pow(level, 2);
-            xpToLevel = curLvlPow * 100;
+            xpToLevel = (long)Math.Pow(level, 2) * 100;
             OnLevelUp?.Invoke(level);
         }
 

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,7 +31,7 @@ namespace Player
             }
 
             _healthBar = CreateSlider(healthColor, _health.currentHealth, _health.maxHealth);
-            _xpBar = CreateSlider(xpColor, 0, Convert.ToSingle(PlayerStats.Instance.xpToLevel));
+            _xpBar = CreateSlider(xpColor, 0, PlayerStats.Instance.xpToLevel);
             // The XP bar mirrors PlayerStats by adding each gain and resetting on level-up instead
             // of reading the xp field.
             _xpBar.maxValue = PlayerStats.Instance.xpToLevel;
