@@ -3,12 +3,12 @@ using UnityEngine;
 
 namespace Player
 {
+    /// <summary>
+    /// Persistent singleton tracking level and XP and reading stat values from a shared stats
+    /// asset.
+    /// </summary>
     public class PlayerStats : MonoBehaviour
     {
-        /// <summary>
-        /// Persistent singleton tracking level and XP and reading stat values from a shared stats
-        /// asset.
-        /// </summary>
         [SerializeField] private long level = 1;
         public long xpToLevel = 100;
         public static PlayerStats Instance;
